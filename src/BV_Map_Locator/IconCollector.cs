@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace BV_Map_Locator
+{
+    /// <summary>
+    /// Caches 16x16 icons by file path and reports each lookup through IconReady, whether it came
+    /// from the cache or was just extracted.
+    /// </summary>
+    class IconCollector
+    {
+        
+        #region Events
+        public event d_IconReady IconReady;
+        #endregion
+        
+        #region private vars
+        private Dictionary<string, Icon> dicons = new Dictionary<string, Icon>();
+        public delegate void d_IconReady(Icon ico);
+        private string eXFile = "";
+        #endregion
+        
+        #region internal methods
+        private void onIconReady(Icon ico)
+        {
+            if (IconReady != null) { IconReady(ico); }
+        }
+        #endregion
+        
+        #region public methods
+        public void GetIcon(string eXeFile)
+        {
+            // Stored in a field that StartIconGet reads, so calls overlapping from several threads
+            // can mix up paths.
+            eXFile = eXeFile;
+            StartIconGet();
+        }
+        #endregion
+        
+        #region internal methods
+        private void StartIconGet()
+        {
+            Icon ico16 = null;
+            if (eXFile != "")
+            {
+                if (!dicons.ContainsKey(eXFile))
+                {
+                    try
+                    {
+                        ico16 = Icon.ExtractAssociatedIcon(eXFile);
+                        Icon newico = new Icon(ico16, new Size(16, 16));
+                        // Only successful extractions are cached, so a failing path is retried on
+                        // every request.
+                        dicons.Add(eXFile, newico);
+                        ico16 = newico;
+                    }
+                    catch
+                    {
+                    }
+                }
+                else
+                {
+                    ico16 = dicons[eXFile];
+                }
+            }
+            // Raised on every call, with null for an empty path or a failed extraction, so
+            // handlers must check for null.
+            onIconReady(ico16);
+        }
+        #endregion
+    }
+}
