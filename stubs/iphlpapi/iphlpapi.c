@@ -95,10 +95,15 @@ static void find_pids(struct sock_row *rows, int n, uint32_t *pids)
 }
 
 /* fills the Windows table: DWORD dwNumEntries, then rows of row_dwords DWORDs */
-static uint32_t fill_table(const char *path, int tcp, void *table, uint32_t *size)
+static uint32_t fill_table(const char *path, int tcp, void *table, uint32_t *size, uint32_t af, int table_class, int served_class)
 {
     struct sock_row *rows;
-    int n = read_proc(path, &rows);
+    int n;
+    if (!size)
+        return ERROR_INVALID_PARAMETER;
+    if (af != AF_INET_WIN || table_class != served_class)
+        return ERROR_NOT_SUPPORTED;
+    n = read_proc(path, &rows);
     int row_dwords = tcp ? 6 : 3;
     uint32_t need = (uint32_t)(4 + n * row_dwords * 4);
     uint32_t *out = table, *pids;
@@ -127,19 +132,11 @@ static uint32_t fill_table(const char *path, int tcp, void *table, uint32_t *siz
 uint32_t GetExtendedTcpTable(void *table, uint32_t *size, int order, uint32_t af, int table_class, uint32_t reserved)
 {
     (void)order; (void)reserved;
-    if (!size)
-        return ERROR_INVALID_PARAMETER;
-    if (af != AF_INET_WIN || table_class != TCP_TABLE_OWNER_PID_ALL)
-        return ERROR_NOT_SUPPORTED;
-    return fill_table("/proc/net/tcp", 1, table, size);
+    return fill_table("/proc/net/tcp", 1, table, size, af, table_class, TCP_TABLE_OWNER_PID_ALL);
 }
 
 uint32_t GetExtendedUdpTable(void *table, uint32_t *size, int order, uint32_t af, int table_class, uint32_t reserved)
 {
     (void)order; (void)reserved;
-    if (!size)
-        return ERROR_INVALID_PARAMETER;
-    if (af != AF_INET_WIN || table_class != UDP_TABLE_OWNER_PID)
-        return ERROR_NOT_SUPPORTED;
-    return fill_table("/proc/net/udp", 0, table, size);
+    return fill_table("/proc/net/udp", 0, table, size, af, table_class, UDP_TABLE_OWNER_PID);
 }
