@@ -10,14 +10,15 @@ namespace BV_Map_Locator
     /// </summary>
     public class RXTXMeter : UserControl
     {
-        private string rxortx = "RX";
+        private string rxortx;
         private float percent;
-        private Color color1 = Settings.Default.RX1;
-        private Color color2 = Settings.Default.RX2;
+        private Color color1;
+        private Color color2;
 
         public RXTXMeter()
         {
             this.DoubleBuffered = true;
+            this.RXorTX = "RX";
         }
 
         /// <summary>
