@@ -46,9 +46,9 @@ namespace BV_Map_Locator.Tests
             {
                 lb.Accepted.Shutdown(SocketShutdown.Send); // the server closes first: FIN_WAIT_2 on its side, CLOSE_WAIT on the client's
                 List<TCPUDPConnection> conns = null;
-                Assert.True(Ui.WaitFor(() => (conns = new IPHelper().GetConnections()).Any(c => c.LocalAddress == lb.ClientEnd.ToString() && c.State == "CLOSE_WAIT"), 5000));
+                Assert.True(Ui.WaitFor(() => (conns = new IPHelper().GetConnections()).Any(c => c.LocalAddress == lb.ClientEnd.ToString() && c.State == "CLOSE_WAIT")
+                    && conns.Any(c => c.Remote != null && c.Remote.Equals(lb.ClientEnd) && c.State == "FIN_WAIT_2"), 5000));
                 TCPUDPConnection server = conns.Single(c => c.Remote != null && c.Remote.Equals(lb.ClientEnd));
-                Assert.Equal("FIN_WAIT_2", server.State);
                 Assert.Equal(lb.ListenerEnd.Port, server.Local.Port);
                 TCPUDPConnection u = conns.Single(c => c.LocalAddress == udp.Client.LocalEndPoint.ToString());
                 Assert.Equal(Protocol.UDP, u.Protocol);

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -61,7 +60,7 @@ namespace BV_Map_Locator.Tests
         }
 
         /// <summary>
-        /// moves the mouse onto the painted token and clicks the map, then waits for the tooltip's details
+        /// moves the mouse onto the painted token and clicks the map, then waits until the tooltip is shown
         /// </summary>
         public MapLocator.TokenObj ClickToken(Func<MapLocator.TokenObj, bool> which)
         {
@@ -71,7 +70,8 @@ namespace BV_Map_Locator.Tests
             PictureBox pic = Get<PictureBox>("picMap");
             Ui.Raise(pic, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, token.Rect.X, token.Rect.Y + 2, 0));
             Ui.Raise(pic, "OnClick", EventArgs.Empty);
-            Assert.True(Ui.WaitFor(() => Get<MapLocator.TokenObj>("Showtoken") != null && Get<Icon>("dico") != null && Get<string>("ttiptext") != "", 10000));
+            // RefreshThis, the end of the details' threads, turns on the tooltip's owner drawing as it shows it
+            Assert.True(Ui.WaitFor(() => Get<ToolTip>("tCountryTip").OwnerDraw, 10000));
             return Get<MapLocator.TokenObj>("Showtoken");
         }
 

@@ -35,6 +35,7 @@ namespace BV_Map_Locator.Tests
                     w.Write("NetName: TEST-NET\r\n");
                 }
             });
+            answer.IsBackground = true;
             answer.Start();
             using (Host h = new Host())
             using (Loopback lb = new Loopback("127.0.0.3"))
