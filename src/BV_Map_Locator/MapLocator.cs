@@ -848,8 +848,8 @@ namespace BV_Map_Locator
 
                 if (grphType == "Filled Graph")
                 {
-                    byteListRX.Insert(0, 0);
-                    byteListTX.Insert(0, 0);
+                    byteListRX[0] = 0;
+                    byteListTX[0] = 0;
                 }
             };
 

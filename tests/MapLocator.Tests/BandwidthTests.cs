@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -49,6 +50,24 @@ namespace BV_Map_Locator.Tests
                 h.Map.SetGraphType("Scatter Graph");
                 h.Tick();
                 Assert.Equal(4 * h.Get<System.Collections.Generic.List<float>>("bytePercentagesRX").Count, h.Get<GraphicsPath>("gpRX").PointCount);
+            }
+        }
+
+        [Fact]
+        public void FilledGraphKeepsItsHistoryToTheWidthAndStartsFromZero()
+        {
+            using (Host h = new Host())
+            {
+                h.Map.SetGraphType("Filled Graph");
+                h.Tick();
+                int width = h.Get<int>("wdstretch");
+                List<long> rx = h.Get<List<long>>("byteListRX"), tx = h.Get<List<long>>("byteListTX");
+                while (rx.Count < width) { rx.Add(7); tx.Add(7); }
+                h.Tick();
+                h.Tick();
+                Assert.Equal(width, rx.Count);
+                Assert.Equal(0, rx[0]);
+                Assert.Equal(width, h.Get<PointF[]>("pfRX").Length);
             }
         }
 
