@@ -512,7 +512,7 @@ namespace BV_Map_Locator
             mousePoint = new Point(e.X, e.Y);
         }
         /// <summary>
-        /// called from separate thread to find the connection under the mouse and show its details
+        /// called from separate thread to find the connection under the mouse; its details are set on the UI thread
         /// </summary>
         private void gatherConnectionInfo()
         {
@@ -526,7 +526,7 @@ namespace BV_Map_Locator
                 if (r.IntersectsWith(mouseclick))
                 {
                     Showtoken = t;
-                    setDetails();
+                    this.Invoke(new d_SetDEtails(setDetails));
                     break;
                 }
             }

@@ -40,7 +40,12 @@ namespace BV_Map_Locator.Tests
             using (Host h = new Host())
             using (Loopback lb = new Loopback("127.0.0.3"))
             {
+                Label whois = h.Get<Label>("lblWhois");
+                whois.Text = "";
+                int setOn = 0;
+                whois.TextChanged += delegate { setOn = System.Threading.Thread.CurrentThread.ManagedThreadId; };
                 h.ClickToken(t => t.RemoteIP == "127.0.0.3");
+                Assert.Equal(System.Threading.Thread.CurrentThread.ManagedThreadId, setOn); // the details are set on the UI thread
                 string tip = h.Get<string>("ttiptext");
                 System.Diagnostics.Process me = System.Diagnostics.Process.GetCurrentProcess();
                 Assert.Contains("Process: " + me.ProcessName + " - PID: " + me.Id + "\r\n", tip);
