@@ -1093,8 +1093,8 @@ namespace BV_Map_Locator
             string lon = "0";
             if (Showtoken != null)
             {
-                lat = Showtoken.Loco.latitude.ToString();
-                lon = Showtoken.Loco.longitude.ToString();
+                lat = Showtoken.Loco.latitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                lon = Showtoken.Loco.longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
             GoogleMap gme = new GoogleMap("http://www.bandwidth-tools.example/bandwidth-monitor-vista/online-map.php?lat=" + lat + "&lng=" + lon);
             gme.Show();

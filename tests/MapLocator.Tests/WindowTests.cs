@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -83,7 +84,10 @@ namespace BV_Map_Locator.Tests
             using (Loopback lb = new Loopback("127.0.0.3"))
             {
                 h.ClickToken(t => t.RemoteIP == "127.0.0.3");
-                Ui.Raise(h.Get<Label>("lblMap"), "OnClick", EventArgs.Empty);
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("nl-NL"); // a decimal comma
+                try { Ui.Raise(h.Get<Label>("lblMap"), "OnClick", EventArgs.Empty); }
+                finally { Thread.CurrentThread.CurrentCulture = culture; }
                 using (GoogleMap gm = OpenedWindow<GoogleMap>())
                 {
                     // WebBrowser under Mono has no engine and keeps no Url: the title names where it was sent
