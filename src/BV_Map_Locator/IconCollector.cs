@@ -52,6 +52,7 @@ namespace BV_Map_Locator
                         // Only successful extractions are cached, so a failing path is retried on
                         // every request.
                         dicons.Add(eXFile, newico);
+                        ico16.Dispose();
                         ico16 = newico;
                     }
                     catch

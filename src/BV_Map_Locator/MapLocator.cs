@@ -281,8 +281,11 @@ namespace BV_Map_Locator
                 switch (grphType)
                 {
                     case "Line Graph":
-                        e.Graphics.DrawLines(new Pen(Settings.Default.RX1), pfRX);
-                        e.Graphics.DrawLines(new Pen(Settings.Default.TX1), pfTX);
+                        using (Pen pRX = new Pen(Settings.Default.RX1), pTX = new Pen(Settings.Default.TX1))
+                        {
+                            e.Graphics.DrawLines(pRX, pfRX);
+                            e.Graphics.DrawLines(pTX, pfTX);
+                        }
                         break;
                     case "Filled Graph":
                         GraphicsPath gp = new GraphicsPath(FillMode.Alternate);
@@ -292,6 +295,7 @@ namespace BV_Map_Locator
                         Color clr = Color.FromArgb(150, (int)Settings.Default.RX1.R, (int)Settings.Default.RX1.G, (int)Settings.Default.RX1.B);
                         SolidBrush sb = new SolidBrush(clr);
                         e.Graphics.FillPath(sb, gp);
+                        sb.Dispose();
                         gp.Reset();
                         gp.AddLines(new PointF[] { new PointF((float)Width, fTopGraph) });
                         gp.AddLines(pfTX);
@@ -299,19 +303,27 @@ namespace BV_Map_Locator
                         clr = Color.FromArgb(100, (int)Settings.Default.TX1.R, (int)Settings.Default.TX1.G, (int)Settings.Default.TX1.B);
                         sb = new SolidBrush(clr);
                         e.Graphics.FillPath(sb, gp);
+                        sb.Dispose();
+                        gp.Dispose();
                         break;
                     case "Scatter Graph":
                         if (flashOn)
                         {
                             flashOn = false;
-                            e.Graphics.DrawPath(new Pen(Settings.Default.RX1), gpRX);
-                            e.Graphics.DrawPath(new Pen(Settings.Default.TX1), gpTX);
+                            using (Pen pRX = new Pen(Settings.Default.RX1), pTX = new Pen(Settings.Default.TX1))
+                            {
+                                e.Graphics.DrawPath(pRX, gpRX);
+                                e.Graphics.DrawPath(pTX, gpTX);
+                            }
                         }
                         else
                         {
                             flashOn = true;
-                            e.Graphics.DrawPath(new Pen(Settings.Default.RX2), gpRX);
-                            e.Graphics.DrawPath(new Pen(Settings.Default.TX2), gpTX);
+                            using (Pen pRX = new Pen(Settings.Default.RX2), pTX = new Pen(Settings.Default.TX2))
+                            {
+                                e.Graphics.DrawPath(pRX, gpRX);
+                                e.Graphics.DrawPath(pTX, gpTX);
+                            }
                         }
                         break;
                 }
@@ -473,7 +485,7 @@ namespace BV_Map_Locator
                         break;
                 }
 
-                sb = new SolidBrush(cl);
+                sb.Color = cl;
                 //>>>>>draw if its any address (((((thisis the any/listeners)
                 if (ltw.TcpT.Remote != null)
                 {
