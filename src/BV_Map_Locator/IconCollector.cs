@@ -17,7 +17,7 @@ namespace BV_Map_Locator
         #region private vars
         private Dictionary<string, Icon> dicons = new Dictionary<string, Icon>();
         public delegate void d_IconReady(Icon ico);
-        private string eXFile = "";
+        private string exeFile = "";
         #endregion
         
         #region internal methods
@@ -28,11 +28,11 @@ namespace BV_Map_Locator
         #endregion
         
         #region public methods
-        public void GetIcon(string eXeFile)
+        public void GetIcon(string fileName)
         {
             // Stored in a field that StartIconGet reads, so calls overlapping from several threads
             // can mix up paths.
-            eXFile = eXeFile;
+            exeFile = fileName;
             StartIconGet();
         }
         #endregion
@@ -41,17 +41,17 @@ namespace BV_Map_Locator
         private void StartIconGet()
         {
             Icon ico16 = null;
-            if (eXFile != "")
+            if (exeFile != "")
             {
-                if (!dicons.ContainsKey(eXFile))
+                if (!dicons.ContainsKey(exeFile))
                 {
                     try
                     {
-                        ico16 = Icon.ExtractAssociatedIcon(eXFile);
+                        ico16 = Icon.ExtractAssociatedIcon(exeFile);
                         Icon newico = new Icon(ico16, new Size(16, 16));
                         // Only successful extractions are cached, so a failing path is retried on
                         // every request.
-                        dicons.Add(eXFile, newico);
+                        dicons.Add(exeFile, newico);
                         ico16.Dispose();
                         ico16 = newico;
                     }
@@ -61,7 +61,7 @@ namespace BV_Map_Locator
                 }
                 else
                 {
-                    ico16 = dicons[eXFile];
+                    ico16 = dicons[exeFile];
                 }
             }
             // Raised on every call, with null for an empty path or a failed extraction, so

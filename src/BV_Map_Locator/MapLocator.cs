@@ -38,14 +38,14 @@ namespace BV_Map_Locator
         /// <summary>
         /// delegate to set the details for location/process
         /// </summary>
-        private delegate void d_SetDEtails();
+        private delegate void d_SetDetails();
         /// <summary>
         /// delegate to set the application icon for location/process
         /// </summary>
         /// <param name="ico"></param>
         private delegate void d_IconCollected(Icon ico);
         private delegate void d_Refresh();
-        private delegate void d_dem();
+        private delegate void d_Refreshs();
         private delegate void d_showRemote(string sip);
 
         private Icon dico = Properties.Resources.globe;
@@ -71,7 +71,7 @@ namespace BV_Map_Locator
         private CityMapper cm = new CityMapper();// This is the component for locating a remote IP address.
 
         private List<TokenObj> loco = new List<TokenObj>();// list of locations found
-        private TokenObj[] lars;// copy of the locations found, used for drawing
+        private TokenObj[] drawnTokens;// copy of the locations found, used for drawing
         /// <summary>
         /// sold colour brush
         /// </summary>
@@ -251,11 +251,11 @@ namespace BV_Map_Locator
                     loco.Add(noRemoteToken);
                 }
             }
-            lars = new TokenObj[loco.Count];
-            loco.CopyTo(lars);
+            drawnTokens = new TokenObj[loco.Count];
+            loco.CopyTo(drawnTokens);
             try
             {
-                this.Invoke(new d_dem(Refreshs));
+                this.Invoke(new d_Refreshs(Refreshs));
             }
             catch (Exception) { }
         }
@@ -348,20 +348,20 @@ namespace BV_Map_Locator
                 e.Graphics.DrawString(stt, fnt, Brushes.Yellow, new PointF(this.Width - s.Width, 1));
             }
             //draw three quarter heigth
-            float fthird = ((fTopGraph / 4) - 8);
-            float fth = Convert.ToSingle(maxspeed) / 1000 * 0.75f;
-            if (fth >= 1000)
+            float fthreequarter = ((fTopGraph / 4) - 8);
+            float fthreequarterps = Convert.ToSingle(maxspeed) / 1000 * 0.75f;
+            if (fthreequarterps >= 1000)
             {
-                fth = fth / 1000;
-                string stt = fth + "Mbps";
+                fthreequarterps = fthreequarterps / 1000;
+                string stt = fthreequarterps + "Mbps";
                 SizeF s = e.Graphics.MeasureString(stt, fnt);
-                e.Graphics.DrawString(stt, fnt, Brushes.DeepPink, new PointF(this.Width - s.Width, fthird));
+                e.Graphics.DrawString(stt, fnt, Brushes.DeepPink, new PointF(this.Width - s.Width, fthreequarter));
             }
             else
             {
-                string stt = fth + "Kbps";
+                string stt = fthreequarterps + "Kbps";
                 SizeF s = e.Graphics.MeasureString(stt, fnt);
-                e.Graphics.DrawString(stt, fnt, Brushes.DeepPink, new PointF(this.Width - s.Width, fthird));
+                e.Graphics.DrawString(stt, fnt, Brushes.DeepPink, new PointF(this.Width - s.Width, fthreequarter));
             }
             //draw half heigth
             float fhalf = ((fTopGraph / 2) - 8);
@@ -380,20 +380,20 @@ namespace BV_Map_Locator
                 e.Graphics.DrawString(stt, fnt, sbwhite, new PointF(this.Width - s.Width, fhalf));
             }
             //draw one quarter height
-            float fBthird = ((fTopGraph - fTopGraph / 4) - 8);
-            float fBth = Convert.ToSingle(maxspeed) / 1000 / 4;
-            if (fBth >= 1000)
+            float fquarter = ((fTopGraph - fTopGraph / 4) - 8);
+            float fquarterps = Convert.ToSingle(maxspeed) / 1000 / 4;
+            if (fquarterps >= 1000)
             {
-                fBth = fBth / 1000;
-                string stt = fBth + "Mbps";
+                fquarterps = fquarterps / 1000;
+                string stt = fquarterps + "Mbps";
                 SizeF s = e.Graphics.MeasureString(stt, fnt);
-                e.Graphics.DrawString(stt, fnt, sbgreen, new PointF(this.Width - s.Width, fBthird));
+                e.Graphics.DrawString(stt, fnt, sbgreen, new PointF(this.Width - s.Width, fquarter));
             }
             else
             {
-                string stt = fBth + "Kbps";
+                string stt = fquarterps + "Kbps";
                 SizeF s = e.Graphics.MeasureString(stt, fnt);
-                e.Graphics.DrawString(stt, fnt, sbgreen, new PointF(this.Width - s.Width, fBthird));
+                e.Graphics.DrawString(stt, fnt, sbgreen, new PointF(this.Width - s.Width, fquarter));
             }
 
 
@@ -402,9 +402,9 @@ namespace BV_Map_Locator
             e.Graphics.DrawString(DateTime.Now.DayOfWeek.ToString() + ": " + DateTime.Now.ToLongTimeString(), fnt8, sbwhite, new PointF(1, 16));
             double defx = 10;
             double defy = this.Height - pnlDetails.Height - 15;
-            if (lars == null)
+            if (drawnTokens == null)
                 return;
-            foreach (TokenObj ltw in lars)
+            foreach (TokenObj ltw in drawnTokens)
             {
                 degreesY = Convert.ToSingle(picMap.Height) / 175;
                 degreesX = Convert.ToSingle(picMap.Width) / 360;
@@ -532,13 +532,13 @@ namespace BV_Map_Locator
             int mx = mousePoint.X + 5;
             int my = mousePoint.Y;
             Rectangle mouseclick = new Rectangle(mx, my, 1, 1);
-            foreach (TokenObj t in lars)
+            foreach (TokenObj t in drawnTokens)
             {
                 Rectangle r = t.Rect;
                 if (r.IntersectsWith(mouseclick))
                 {
                     Showtoken = t;
-                    this.Invoke(new d_SetDEtails(setDetails));
+                    this.Invoke(new d_SetDetails(setDetails));
                     break;
                 }
             }
@@ -578,7 +578,7 @@ namespace BV_Map_Locator
             lblWhois.Text = "Whois";
             if (strCountryName != null)
             {
-                this.Invoke(new d_SetDEtails(setFlag));
+                this.Invoke(new d_SetDetails(setFlag));
             }
             if (Showtoken.RemoteIP != "")
             {
@@ -688,9 +688,9 @@ namespace BV_Map_Locator
         /// <param name="e"></param>
         private void picMap_Click(object sender, EventArgs e)
         {
-            this.Invoke(new d_dem(Refreshs));
+            this.Invoke(new d_Refreshs(Refreshs));
             this.tCountryTip.Hide(picMap);
-            if (lars == null)
+            if (drawnTokens == null)
                 return;
             ClearDetails();
             ThreadStart ts = new ThreadStart(gatherConnectionInfo);

@@ -65,7 +65,7 @@ namespace BV_Map_Locator.Tests
         public MapLocator.TokenObj ClickToken(Func<MapLocator.TokenObj, bool> which)
         {
             MapLocator.TokenObj token = null;
-            Assert.True(Ui.WaitFor(() => (token = (Get<MapLocator.TokenObj[]>("lars") ?? new MapLocator.TokenObj[0])
+            Assert.True(Ui.WaitFor(() => (token = (Get<MapLocator.TokenObj[]>("drawnTokens") ?? new MapLocator.TokenObj[0])
                 .FirstOrDefault(t => which(t) && !t.Rect.IsEmpty)) != null, 10000));
             PictureBox pic = Get<PictureBox>("picMap");
             Ui.Raise(pic, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, token.Rect.X, token.Rect.Y + 2, 0));

@@ -17,18 +17,18 @@ namespace BV_Map_Locator.Tests
             using (Loopback located = new Loopback("127.0.0.2"))
             using (Loopback unlocated = new Loopback("127.0.0.4"))
             {
-                MapLocator.TokenObj[] lars = null;
-                Assert.True(Ui.WaitFor(() => (lars = h.Get<MapLocator.TokenObj[]>("lars")) != null
-                    && lars.Any(t => t.RemoteIP == "127.0.0.2" && !t.Rect.IsEmpty)
-                    && lars.Any(t => t.TcpT.LocalAddress == unlocated.ListenerEnd.ToString() && !t.Rect.IsEmpty), 10000));
-                Assert.DoesNotContain(lars, t => t.RemoteIP == "127.0.0.4");
+                MapLocator.TokenObj[] drawnTokens = null;
+                Assert.True(Ui.WaitFor(() => (drawnTokens = h.Get<MapLocator.TokenObj[]>("drawnTokens")) != null
+                    && drawnTokens.Any(t => t.RemoteIP == "127.0.0.2" && !t.Rect.IsEmpty)
+                    && drawnTokens.Any(t => t.TcpT.LocalAddress == unlocated.ListenerEnd.ToString() && !t.Rect.IsEmpty), 10000));
+                Assert.DoesNotContain(drawnTokens, t => t.RemoteIP == "127.0.0.4");
                 PictureBox pic = h.Get<PictureBox>("picMap");
-                Rectangle dot = lars.First(t => t.RemoteIP == "127.0.0.2").Rect;
+                Rectangle dot = drawnTokens.First(t => t.RemoteIP == "127.0.0.2").Rect;
                 Assert.Equal(new Point((int)(pic.Width / 2 + 4.8897 * pic.Width / 360f), (int)(pic.Height / 2 - 52.374 * pic.Height / 175f)), dot.Location);
                 Bitmap shot = new Bitmap(pic.Width, pic.Height);
                 pic.DrawToBitmap(shot, new Rectangle(0, 0, pic.Width, pic.Height));
                 Assert.Equal(Settings.Default.TCP_ESTAB.ToArgb(), shot.GetPixel(dot.X, dot.Y + 5).ToArgb());
-                Rectangle listener = lars.First(t => t.TcpT.LocalAddress == unlocated.ListenerEnd.ToString()).Rect;
+                Rectangle listener = drawnTokens.First(t => t.TcpT.LocalAddress == unlocated.ListenerEnd.ToString()).Rect;
                 Assert.Equal(h.Map.Height - h.Get<Panel>("pnlDetails").Height - 15, listener.Y);
                 Assert.Equal(Settings.Default.TCP_LISTEN.ToArgb(), shot.GetPixel(listener.X + 5, listener.Y + 5).ToArgb());
             }
