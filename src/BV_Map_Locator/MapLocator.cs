@@ -289,18 +289,18 @@ namespace BV_Map_Locator
                         break;
                     case "Filled Graph":
                         GraphicsPath gp = new GraphicsPath(FillMode.Alternate);
-                        gp.AddLines(new PointF[] { new PointF((float)Width, fTopGraph) });
+                        gp.AddLines(new PointF[] { new PointF(Width, fTopGraph) });
                         gp.AddLines(pfRX);
                         gp.CloseFigure();
-                        Color clr = Color.FromArgb(150, (int)Settings.Default.RX1.R, (int)Settings.Default.RX1.G, (int)Settings.Default.RX1.B);
+                        Color clr = Color.FromArgb(150, Settings.Default.RX1.R, Settings.Default.RX1.G, Settings.Default.RX1.B);
                         SolidBrush sb = new SolidBrush(clr);
                         e.Graphics.FillPath(sb, gp);
                         sb.Dispose();
                         gp.Reset();
-                        gp.AddLines(new PointF[] { new PointF((float)Width, fTopGraph) });
+                        gp.AddLines(new PointF[] { new PointF(Width, fTopGraph) });
                         gp.AddLines(pfTX);
                         gp.CloseFigure();
-                        clr = Color.FromArgb(100, (int)Settings.Default.TX1.R, (int)Settings.Default.TX1.G, (int)Settings.Default.TX1.B);
+                        clr = Color.FromArgb(100, Settings.Default.TX1.R, Settings.Default.TX1.G, Settings.Default.TX1.B);
                         sb = new SolidBrush(clr);
                         e.Graphics.FillPath(sb, gp);
                         sb.Dispose();
@@ -440,7 +440,7 @@ namespace BV_Map_Locator
                     }
                     else
                     {
-                        yy = centerY + +(Math.Abs(dblY) * degreesY);
+                        yy = centerY + (Math.Abs(dblY) * degreesY);
                     }
                 }
                 /*
@@ -492,7 +492,7 @@ namespace BV_Map_Locator
                     //lets sketch the any's or zero's
                     if (ltw.TcpT.Remote.Address.ToString() == IPAddress.Any.ToString())
                     {
-                        if (!(ltw.TcpT.State == null) & !(ltw.TcpT.State == ""))
+                        if (ltw.TcpT.State != null & ltw.TcpT.State != "")
                         {
                             ltw.Rect = new Rectangle((int)defx, (int)defy, 20, 20);
                             if (this.Width < 400 & this.Height < 400)
@@ -559,7 +559,7 @@ namespace BV_Map_Locator
             {
                 strCity = "City: " + Showtoken.Loco.city;
             }
-            if (strCity != "" & !(strCity == null))
+            if (strCity != "" & strCity != null)
             {
                 ttiptext += strCity + "\r\n";
             }
@@ -838,7 +838,7 @@ namespace BV_Map_Locator
 
             lblRXPercent.Text = "RX " + pcntRXTot.ToString() + " % ";
 
-            this.pcntTXTot = Convert.ToSingle(BytesPercent) * Convert.ToSingle(tickTX);
+            this.pcntTXTot = BytesPercent * Convert.ToSingle(tickTX);
 
             lblTXPercent.Text = "TX " + pcntTXTot.ToString() + " % ";
             //=====
@@ -874,7 +874,7 @@ namespace BV_Map_Locator
             }
             foreach (long l in byteListTX)
             {
-                bytePercentagesTX.Add(BytesPercent * (Convert.ToSingle(l)));
+                bytePercentagesTX.Add(BytesPercent * Convert.ToSingle(l));
             }
 
             float fRX = Convert.ToSingle(tickRX) / 1024;

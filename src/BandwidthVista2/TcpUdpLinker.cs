@@ -39,8 +39,7 @@ namespace BandwidthVista2
 			//create a timer to shrink the workingset, give up some memory to the OS when it's not needed.
 			try
 			{
-				Process p;
-				p = Process.GetCurrentProcess();
+				Process p = Process.GetCurrentProcess();
 				// Setting MaxWorkingSet to its own current value asks Windows to trim the working
 				// set, so unused pages go back to the OS.
 				p.MaxWorkingSet = p.MaxWorkingSet;
@@ -71,8 +70,7 @@ namespace BandwidthVista2
 		{
 			try
 			{
-				Process p;
-				p = Process.GetCurrentProcess();
+				Process p = Process.GetCurrentProcess();
 				p.MaxWorkingSet = p.MaxWorkingSet;
 				p.Dispose();
 			}
