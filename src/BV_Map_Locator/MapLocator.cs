@@ -293,17 +293,15 @@ namespace BV_Map_Locator
                         gp.AddLines(pfRX);
                         gp.CloseFigure();
                         Color clr = Color.FromArgb(150, Settings.Default.RX1.R, Settings.Default.RX1.G, Settings.Default.RX1.B);
-                        SolidBrush sb = new SolidBrush(clr);
+                        sb.Color = clr;
                         e.Graphics.FillPath(sb, gp);
-                        sb.Dispose();
                         gp.Reset();
                         gp.AddLines(new PointF[] { new PointF(Width, fTopGraph) });
                         gp.AddLines(pfTX);
                         gp.CloseFigure();
                         clr = Color.FromArgb(100, Settings.Default.TX1.R, Settings.Default.TX1.G, Settings.Default.TX1.B);
-                        sb = new SolidBrush(clr);
+                        sb.Color = clr;
                         e.Graphics.FillPath(sb, gp);
-                        sb.Dispose();
                         gp.Dispose();
                         break;
                     case "Scatter Graph":
