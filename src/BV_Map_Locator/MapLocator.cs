@@ -576,7 +576,7 @@ namespace BV_Map_Locator
             lblWhois.Text = "Whois";
             if (strCountryName != null)
             {
-                this.Invoke(new d_SetDetails(setFlag));
+                setFlag();
             }
             if (Showtoken.RemoteIP != "")
             {
